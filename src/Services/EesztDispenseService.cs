@@ -66,7 +66,7 @@ namespace Velranex.Prescription.Implementations.Services
         public EesztDispenseService(IAuthenticatedApiClientServiceV2 authenticatedApiClientService, IErrorService errorService, IMapper mapper, IStorageServiceFactory storageFactory)
         {
             this.authenticatedApiClientService = authenticatedApiClientService;
-            this.storageService = storageFactory.GetStorageService();
+            this.storageService = storageFactory.GetStorageService(StorageType.SessionStorage);
             this.errorService = errorService;
             this.mapper = mapper;
         }

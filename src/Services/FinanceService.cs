@@ -131,7 +131,7 @@ namespace Velranex.Prescription.Implementations.Services
 			var result = await authenticatedApiClientService.SendAuthenticatedRequest<List<FinancedProductsResponse>, List<FinancedProducts>>(
 				HttpMethod.Get,
 				new List<string> { MDP_PATH, FINANCE_PATH, PRODUCTS_PATH },
-				query: query.GetQueryParams());
+				queryParams: query.GetQueryParams());
 
 			await errorService.ProcessCallbacks(result, onSuccess, onLogicError, onSyntaxError, onUnspecifiedError);
 
@@ -156,7 +156,7 @@ namespace Velranex.Prescription.Implementations.Services
 			var result = await authenticatedApiClientService.SendAuthenticatedRequest<int, int>(
 				HttpMethod.Get,
 				new List<string> { MDP_PATH, FINANCE_PATH, PRODUCTS_PATH, COUNT_PATH },
-				query: query.GetQueryParams());
+				queryParams: query.GetQueryParams());
 
 			await errorService.ProcessCallbacks(result, onSuccess, onLogicError, onSyntaxError, onUnspecifiedError);
 
@@ -177,7 +177,7 @@ namespace Velranex.Prescription.Implementations.Services
 			var result = await authenticatedApiClientService.SendAuthenticatedRequest<List<InvalidPrescriptionForFinanceReportResponse>, List<InvalidPrescriptionForFinanceReport>>(
 				HttpMethod.Get,
 				new List<string> { MDP_PATH, FINANCE_PATH, PRODUCTS_PATH, INVALID_PATH },
-				query: query.GetQueryParams());
+				queryParams: query.GetQueryParams());
 
 			await errorService.ProcessCallbacks(result, onSuccess, onLogicError, onSyntaxError, onUnspecifiedError);
 
@@ -195,7 +195,7 @@ namespace Velranex.Prescription.Implementations.Services
 			var result = await authenticatedApiClientService.SendAuthenticatedRequest<List<FinancedProductIdsResponse>, List<FinancedProductIds>>(
 				HttpMethod.Get,
 				new List<string> { MDP_PATH, FINANCE_PATH, PRODUCTIDS_PATH },
-				query: query.GetQueryParams());
+				queryParams: query.GetQueryParams());
 
 			await errorService.ProcessCallbacks(result, onSuccess, onLogicError, onSyntaxError, onUnspecifiedError);
 

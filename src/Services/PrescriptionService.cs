@@ -246,7 +246,7 @@ namespace Velranex.Prescription.Implementations.Services
 
             var response = await authenticatedApiClientService.SendAuthenticatedRequest<int, int>(
                 HttpMethod.Get,
-                new List<string>() { MDP_PATH, PRESCRIPTION_PATH, DISPENSETIME_PATH },
+                new List<string>() { MDP_PATH, PRESCRIPTION_PATH, DISPENSETIME_PATH, COUNT_PATH },
                 null,
                 query.GetQueryParams()
             );

@@ -1,0 +1,5 @@
+namespace Velranex.Prescription.Dtos.Mdp.Common;
+
+public class FinancialInfoDto
+{
+}

@@ -1,0 +1,6 @@
+namespace Velranex.Prescription.Dtos.Mdp.Request;
+
+public class AddressRequest
+{
+    public int? CountryId { get; set; }
+}

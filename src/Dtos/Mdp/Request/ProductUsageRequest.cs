@@ -1,0 +1,6 @@
+namespace Velranex.Prescription.Dtos.Mdp.Request;
+
+public class ProductUsageRequest
+{
+    public int? TypeId { get; set; }
+}

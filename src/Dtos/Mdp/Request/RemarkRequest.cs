@@ -1,0 +1,6 @@
+namespace Velranex.Prescription.Dtos.Mdp.Request;
+
+public class RemarkRequest
+{
+    public string Remark { get; set; }
+}

@@ -1,0 +1,13 @@
+using Velranex.Prescription.Dtos.Mdp.Common;
+
+namespace Velranex.Prescription.Dtos.Mdp.Response;
+
+public class EesztPrescriptionResponse
+{
+    public string EesztId { get; set; }
+    public PatientResponse Patient { get; set; }
+    public DoctorResponse PrescribingDoctor { get; set; }
+    public CodeNamePairDto PrescriptionType { get; set; }
+    public CodeNamePairDto ProductType { get; set; }
+    public CodeNamePairDto Bno { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace Velranex.Prescription.Dtos.Request;
+
+public class NeakLoginTokenRequest
+{
+    public string NeakLoginToken { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace Velranex.Prescription.Models.Mdp;
+
+public class Address
+{
+    public CodeNamePair Country { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace Velranex.Prescription.Models.Mdp;
+
+public class DispenseDetails
+{
+    public Patient Patient { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace Velranex.Prescription.Models.Mdp.Eeszt;
+
+public class GetEesztStatusMessage
+{
+    public string Message { get; set; }
+}

@@ -1,0 +1,5 @@
+namespace Velranex.Prescription.Models.Mdp.Eeszt;
+
+public class ProductData
+{
+}

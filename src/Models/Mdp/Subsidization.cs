@@ -1,0 +1,6 @@
+namespace Velranex.Prescription.Models.Mdp;
+
+public class Subsidization
+{
+    public CodeNamePair SubsidizationCategory { get; set; }
+}

@@ -1,0 +1,12 @@
+using System;
+using Velranex.Core.Models.General.BaseClasses;
+using Velranex.Prescription.Shared.FinanceReport;
+
+namespace Velranex.Prescription.Models.MdpFinanceReport;
+
+public class FinanceReportHeader : EntityBase
+{
+    public DateTime StartDate { get; set; }
+    public DateTime EndDate { get; set; }
+    public FinanceReportSubMissionState State { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace Velranex.Prescription.Models.MdpFinanceReportNeak;
+
+public class SubmitReportToNeak
+{
+    public string NeakLoginToken { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace Velranex.Prescription.Models.MdpFinanceReportNeak;
+
+public class ValidateSubmittedReport
+{
+    public string NeakLoginToken { get; set; }
+}

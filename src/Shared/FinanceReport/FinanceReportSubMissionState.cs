@@ -1,0 +1,9 @@
+namespace Velranex.Prescription.Shared.FinanceReport;
+
+public enum FinanceReportSubMissionState
+{
+    Draft,
+    Submitted,
+    Processed,
+    Acknowledged
+}

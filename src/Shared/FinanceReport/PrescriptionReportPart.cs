@@ -1,0 +1,7 @@
+namespace Velranex.Prescription.Shared.FinanceReport;
+
+public enum PrescriptionReportPart
+{
+    Summary,
+    Prescriptions
+}

@@ -1,0 +1,7 @@
+// Small replacement of the maker's core library Velranex.Core, which cannot be had.
+namespace Velranex.Core.Dtos.Eeszt;
+
+public class GetEesztStatusMessageDto
+{
+    public string Message { get; set; }
+}

@@ -1,0 +1,12 @@
+// Small replacement of the maker's core library Velranex.Core, which cannot be had.
+namespace Velranex.Core.Shared.General;
+
+public enum ApiResultType
+{
+    Success,
+    LogicError,
+    SyntaxError,
+    UnspecifiedError,
+    EESZTUnauthorized,
+    InvalidEesztToken
+}
