@@ -27,7 +27,7 @@ app.Use(async (context, next) =>
 
 app.MapPrescriptionRoutes(store);
 app.MapDispenseRoutes(store);
-//E
+app.MapEesztRoutes(store);
 //F
 //R
 
