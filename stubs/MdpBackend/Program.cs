@@ -28,8 +28,8 @@ app.Use(async (context, next) =>
 app.MapPrescriptionRoutes(store);
 app.MapDispenseRoutes(store);
 app.MapEesztRoutes(store);
-//F
-//R
+app.MapFinanceRoutes(store);
+app.MapReportRoutes(store);
 
 app.Run();
 

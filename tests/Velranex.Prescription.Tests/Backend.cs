@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
+using System.Threading;
 using System.Threading.Tasks;
 using AutoMapper;
 using Microsoft.AspNetCore.Mvc.Testing;
@@ -10,6 +11,8 @@ using Velranex.Core.Services;
 using Velranex.Prescription.Implementations.Helper;
 using Velranex.Prescription.Implementations.Services;
 using Velranex.Prescription.Models.Mdp;
+using Velranex.Prescription.Models.MdpFinance;
+using Velranex.Prescription.Models.MdpFinanceReport;
 using Xunit;
 
 namespace Velranex.Prescription.Tests;
@@ -26,6 +29,9 @@ public class Backend : IDisposable
         Client = new AuthenticatedApiClientServiceV2(factory.CreateClient(), Mapper);
         Prescriptions = new PrescriptionService(Client, Errors, Mapper);
         Dispenses = new DispenseService(Client, Errors, Mapper);
+        Finances = new FinanceService(Client, Errors, Mapper);
+        Reports = new FinanceReportService(Client, Errors, Mapper);
+        Neak = new FinanceReportNeakService(Client, Errors, Mapper);
     }
 
     public IMapper Mapper { get; } = new MapperConfiguration(cfg => cfg.AddProfile<PrescriptionMapperDefinitions>()).CreateMapper();
@@ -33,6 +39,9 @@ public class Backend : IDisposable
     public IAuthenticatedApiClientServiceV2 Client { get; }
     public PrescriptionService Prescriptions { get; }
     public DispenseService Dispenses { get; }
+    public FinanceService Finances { get; }
+    public FinanceReportService Reports { get; }
+    public FinanceReportNeakService Neak { get; }
 
     /// <summary>A client whose back end cannot be reached.</summary>
     public IAuthenticatedApiClientServiceV2 Unreachable()
@@ -81,6 +90,34 @@ public class Backend : IDisposable
     {
         List<MdPrescription> found = await Prescriptions.GetPrescriptionDispenseTime(dispenseDate, dispenseDate);
         return found.Find(item => item.EntryId == entryId);
+    }
+
+    /// <summary>
+    /// Dispenses a prescription and records its finance data, filled from the prescription and the
+    /// dispense with its patient; the second product lacks its NEAK legal type unless complete.
+    /// </summary>
+    public async Task<MdPrescription> CreateFinanced(DateTimeOffset dispenseDate, bool complete = true)
+    {
+        MdPrescription dispensed = await CreateDispensed(dispenseDate);
+        await Dispenses.CreateDispenseDetails(dispensed.EntryId, new DispenseDetails { Patient = dispensed.PrescriptionData.Patient });
+        MdPrescription prescription = await Dispensed(dispensed.EntryId, dispenseDate);
+        FinanceData finance = Mapper.Map<FinanceData>(prescription.PrescriptionData);
+        Mapper.Map(prescription.DispenseData, finance);
+        List<DispenseProduct> products = prescription.DispensedProducts;
+        products.ForEach(product => (product.NeakFinancialCode, product.NeakLegalType) = (Code(31), Code(41)));
+        products[1].NeakLegalType = complete ? Code(42) : null;
+        await Finances.CreateFinance(prescription.EntryId, finance, products);
+        return await Dispensed(prescription.EntryId, dispenseDate);
+    }
+
+    private static int reportNumber;
+
+    /// <summary>Creates a draft report with a start date of its own and answers its id.</summary>
+    public async Task<int> CreateReport()
+    {
+        DateTime start = new DateTime(1970, 1, 1).AddDays(Interlocked.Increment(ref reportNumber));
+        await Reports.CreateReport(new GeneratePrescriptionReport { StartDate = start, EndDate = start.AddDays(30) });
+        return (await Reports.GetReport()).Find(report => report.StartDate == start).EntryId;
     }
 
     public void Dispose()
