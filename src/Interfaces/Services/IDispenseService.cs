@@ -2,9 +2,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Threading.Tasks;
 using Velranex.Core.Interfaces.Services;
-using Velranex.Core.Models.General;
-using Velranex.Prescription.Dtos.Mdp.Request;
-using Velranex.Prescription.Dtos.Mdp.Response;
 using Velranex.Prescription.Models.Mdp;
 
 namespace Velranex.Prescription.Interfaces.Services;

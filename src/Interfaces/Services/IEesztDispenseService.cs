@@ -1,10 +1,5 @@
-using System.Collections.Generic;
 using System.Threading.Tasks;
-using Velranex.Core.Dtos.Eeszt;
 using Velranex.Core.Interfaces.Services;
-using Velranex.Core.Models.General;
-using Velranex.Core.Shared.General;
-using Velranex.Prescription.Dtos.Mdp.Request;
 
 namespace Velranex.Prescription.Interfaces.Services;
 

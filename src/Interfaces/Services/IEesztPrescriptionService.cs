@@ -1,19 +1,11 @@
-using Velranex.Core.Dtos.Eeszt;
 using Velranex.Core.Interfaces.Services;
-using Velranex.Core.Models.Technical.Query;
-using Velranex.Prescription.Dtos.Mdp.Response;
 using Velranex.Prescription.Models.Mdp;
 using Velranex.Prescription.Models.Mdp.Eeszt;
 using FluentValidation.Results;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using ValidatePrescriptionRequest = Velranex.Prescription.Dtos.Mdp.Request.ValidatePrescriptionRequest;
 using Operation = Velranex.Prescription.Shared.Common.Operation;
-using MdpDeleteRequest = Velranex.Prescription.Dtos.Mdp.Request.MdpDeleteRequest;
-using Velranex.Core.Shared.General;
-using Velranex.Core.Models.Eeszt;
-using Velranex.Core.Models.General;
 
 namespace Velranex.Prescription.Interfaces.Services;
 

@@ -1,9 +1,5 @@
 using Velranex.Core.Interfaces.Services;
-using Velranex.Prescription.Dtos.Mdp.Request;
-using Velranex.Prescription.Dtos.Neak;
-using Velranex.Prescription.Dtos.Request;
 using Velranex.Prescription.Models.MdpFinanceReportNeak;
-using System.Collections.Generic;
 using System.IO;
 using System.Threading.Tasks;
 

@@ -1,15 +1,8 @@
-using Velranex.Core.Dtos.General;
 using Velranex.Core.Interfaces.Services;
-using Velranex.Core.Models.General;
 using Velranex.Core.Models.Technical.Query;
-using Velranex.Prescription.Dtos.Mdp.Request;
-using Velranex.Prescription.Dtos.Mdp.Response;
 using Velranex.Prescription.Models.MdpFinance;
 using Velranex.Prescription.Models.MdpFinanceReport;
-using Velranex.Prescription.Shared.Common;
 using Velranex.Prescription.Shared.FinanceReport;
-using MimeTypes;
-using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.IO;

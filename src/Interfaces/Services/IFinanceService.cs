@@ -1,9 +1,5 @@
-using Velranex.Core.Dtos.General;
 using Velranex.Core.Interfaces.Services;
-using Velranex.Core.Models.General;
 using Velranex.Core.Models.Technical.Query;
-using Velranex.Prescription.Dtos.Mdp.Request;
-using Velranex.Prescription.Dtos.Mdp.Response;
 using Velranex.Prescription.Models.Mdp;
 using Velranex.Prescription.Models.MdpFinance;
 using System;

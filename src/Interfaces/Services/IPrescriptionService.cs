@@ -1,11 +1,9 @@
 using Velranex.Core.Dtos.General;
 using Velranex.Core.Interfaces.Services;
 using Velranex.Core.Models.Technical.Query;
-using Velranex.Core.Models.General;
 using Velranex.Prescription.Models.Mdp;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using Velranex.Core.Shared.General;
 using System;
 
 namespace Velranex.Prescription.Interfaces.Services;

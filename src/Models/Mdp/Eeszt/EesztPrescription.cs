@@ -1,5 +1,3 @@
-using Velranex.Prescription.Models.Mdp;
-
 namespace Velranex.Prescription.Models.Mdp.Eeszt;
 
 public class EesztPrescription
