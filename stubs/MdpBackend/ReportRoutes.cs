@@ -160,9 +160,14 @@ public static class ReportRoutes
     private static void MapNeakRoutes(RouteGroupBuilder group, Store store)
     {
         // A blank NEAK login token is refused.
+        static IResult Token(string neakLoginToken, Func<IResult> action)
+        {
+            return string.IsNullOrWhiteSpace(neakLoginToken) ? Rule("The NEAK login token is missing.") : action();
+        }
+
         IResult WithToken(string neakLoginToken, int id, Func<FinanceReportHeaderResponse, IResult> action)
         {
-            return string.IsNullOrWhiteSpace(neakLoginToken) ? Rule("The NEAK login token is missing.") : store.Report(id, (report, _) => action(report));
+            return Token(neakLoginToken, () => store.Report(id, (report, _) => action(report)));
         }
 
         static IResult Moved(FinanceReportHeaderResponse report, FinanceReportSubMissionState state)
@@ -181,18 +186,14 @@ public static class ReportRoutes
             WithToken(request.NeakLoginToken, id, report => Moved(report, FinanceReportSubMissionState.Acknowledged)));
         group.MapPost("{id:int}/update", (int id, NeakLoginTokenRequest request) => WithToken(request.NeakLoginToken, id, report =>
             report.State == FinanceReportSubMissionState.Submitted ? Moved(report, FinanceReportSubMissionState.Processed) : Results.Ok()));
-        group.MapPost("updateall", (NeakLoginTokenRequest request) =>
+        group.MapPost("updateall", (NeakLoginTokenRequest request) => Token(request.NeakLoginToken, () =>
         {
-            if (string.IsNullOrWhiteSpace(request.NeakLoginToken))
-            {
-                return Rule("The NEAK login token is missing.");
-            }
             foreach (FinanceReportHeaderResponse report in store.Reports.Values.Where(report => report.State == FinanceReportSubMissionState.Submitted))
             {
                 report.State = FinanceReportSubMissionState.Processed;
             }
             return Results.Ok();
-        });
+        }));
         group.MapPost("{id:int}/downloadattachment", (int id, NeakLoginTokenRequest request) => WithToken(request.NeakLoginToken, id, report =>
             Document($"NEAK attachment of report {id}\nState: {report.State}\n", "text/plain", $"neak-{id}.txt")));
     }
