@@ -17,7 +17,8 @@ namespace Velranex.Core.Services;
 
 /// <summary>
 /// Sends requests to the back end through an HttpClient that the caller configures (base address;
-/// sign-in is not part of this replacement), and turns each answer into a BackendResult.
+/// sign-in is not part of this replacement), and turns each answer into a BackendResult. A back end
+/// that cannot be reached, or a body that cannot be read as TResponse, is an unspecified error.
 /// </summary>
 public class AuthenticatedApiClientServiceV2 : IAuthenticatedApiClientServiceV2
 {
@@ -100,7 +101,7 @@ public class AuthenticatedApiClientServiceV2 : IAuthenticatedApiClientServiceV2
                 result.Data = typeof(TResponse) == typeof(TResult) ? (TResult)(object)data : mapper.Map<TResult>(data);
             }
         }
-        catch (HttpRequestException exception)
+        catch (Exception exception) when (exception is HttpRequestException or JsonException)
         {
             result.IsSuccessful = false;
             result.Type = ApiResultType.UnspecifiedError;
