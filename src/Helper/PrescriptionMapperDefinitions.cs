@@ -1,5 +1,4 @@
 using AutoMapper;
-using Velranex.Core.Models.General.BaseClasses;
 using Velranex.Prescription.Dtos.Mdp.Common;
 using Velranex.Prescription.Dtos.Mdp.Request;
 using Velranex.Prescription.Dtos.Mdp.Response;
@@ -88,7 +87,6 @@ namespace Velranex.Prescription.Implementations.Helper
 			this.CreateMap<CounterSign, CountersignDto>();
 			this.CreateMap<DispenseDetails, DispenseDetailsRequest>();
 			this.CreateMap<Dispense, DispenseRequest>();
-			this.CreateMap<DispenseDetails, DispenseDetailsRequest>();
 			// MedicalDeviceId is taken from the Ttt code list entry.
 			this.CreateMap<DispenseProduct, DispenseProductRequest>()
 				.ForMember(dst => dst.DispenseTitleId,
@@ -103,8 +101,7 @@ namespace Velranex.Prescription.Implementations.Helper
 						   opt => { opt.MapFrom((source, dest) => source.PrescriptionCategory?.Id); });
 
 			this.CreateMap<FinanceData, FinanceRequest>();
-			// DispenseProductEntryId comes from the base EntityBase.EntryId. The cast yields null
-			// when the source does not derive from EntityBase, and reading EntryId then throws.
+			// DispenseProductEntryId comes from the base EntityBase.EntryId.
 			this.CreateMap<DispenseProduct, FinanceProductRequest>()
 				.ForMember(dst => dst.NeakFinancialCodeId,
 						   opt => { opt.MapFrom((source, dest) => source.NeakFinancialCode?.Id); })
@@ -113,7 +110,7 @@ namespace Velranex.Prescription.Implementations.Helper
 				.ForMember(dst => dst.NeakMagistralFeeClassId,
 						   opt => { opt.MapFrom((source, dest) => source.NeakMagistralFeeClass?.Id); })
 				.ForMember(dst => dst.DispenseProductEntryId,
-						   opt => { opt.MapFrom((source, dest) => (source as EntityBase).EntryId); });
+						   opt => { opt.MapFrom((source, dest) => source.EntryId); });
 
 			this.CreateMap<FinancialInfo, FinancialInfoDto>();
 			// PrescriptionType and ProductType are read without a null check, so both must be set
@@ -189,7 +186,7 @@ namespace Velranex.Prescription.Implementations.Helper
 			// prescription title as the dispense title.
 			this.CreateMap<PrescriptionProduct, DispenseProduct>()
 				.ForMember(dst => dst.PrescriptionProductEntryId,
-						   opt => { opt.MapFrom((source, dest) => (source as EntityBase).EntryId); })
+						   opt => { opt.MapFrom((source, dest) => source.EntryId); })
 				.ForMember(dst => dst.DispenseTitle,
 						   opt => { opt.MapFrom((source, dest) => source.PrescriptionTitle); });
 
