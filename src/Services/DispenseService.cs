@@ -42,13 +42,13 @@ public class DispenseService : IDispenseService
     /// <summary>
     /// receipt pathpart
     /// </summary>
-    private const string RECEPIT_PATH = "receipt";
+    private const string RECEIPT_PATH = "receipt";
 
     /// <summary>
     /// The plural path takes a comma-joined id list, so ids 3, 7 and 9 go out as
     /// mdp/dispense/receipts/3,7,9. An empty list leaves the last segment empty.
     /// </summary>
-    private const string RECEPITS_PATH = "receipts";
+    private const string RECEIPTS_PATH = "receipts";
 
     /// <summary>
     /// Subsidizations are looked up by product id, not by prescription id.
@@ -91,7 +91,7 @@ public class DispenseService : IDispenseService
         
         // request api with one parameter
         response = await authenticatedApiClientService.SendAuthenticatedRequest<Stream, Stream>(
-            HttpMethod.Get, new List<string>() { MDP_PATH, DISPENSE_PATH, RECEPIT_PATH, prescriptionId.ToString() });
+            HttpMethod.Get, new List<string>() { MDP_PATH, DISPENSE_PATH, RECEIPT_PATH, prescriptionId.ToString() });
         
         // Process Your Callbacks from Standard Request method
         await errorService.ProcessCallbacks(response, onSuccess, onLogicError, onSyntaxError, onUnspecifiedError);
@@ -112,7 +112,7 @@ public class DispenseService : IDispenseService
         
         // request api with one parameter
         response = await authenticatedApiClientService.SendAuthenticatedRequest<Stream, Stream>(
-            HttpMethod.Get, new List<string>() { MDP_PATH, DISPENSE_PATH, RECEPITS_PATH, string.Join(",", prescriptionIds) });
+            HttpMethod.Get, new List<string>() { MDP_PATH, DISPENSE_PATH, RECEIPTS_PATH, string.Join(",", prescriptionIds) });
         
         // Process Your Callbacks from Standard Request method
         await errorService.ProcessCallbacks(response, onSuccess, onLogicError, onSyntaxError, onUnspecifiedError);
