@@ -243,7 +243,7 @@ namespace Velranex.Prescription.Implementations.Services
         /// </summary>
         public async Task<GetEesztStatus> EesztPrescriptionDelete(int prescriptionId, string organizationNickname, string deleteDescription, BackendResultDelegate onSuccess = null, BackendResultDelegate onLogicError = null, BackendResultDelegate onSyntaxError = null, BackendResultDelegate onUnspecifiedError = null)
         {
-            MdpDeleteRequest organizationNicknameDto = new()
+            MdpDeleteRequest deleteRequest = new()
             {
                 OrganizationNickname = organizationNickname,
                 DeleteDescription = deleteDescription
@@ -251,7 +251,7 @@ namespace Velranex.Prescription.Implementations.Services
 
             BackendResult<GetEesztStatus> response = await authenticatedApiClientService.SendAuthenticatedJsonRequest<GetEesztStatusDto, GetEesztStatus>(
                 HttpMethod.Post,
-                new List<string> { MDP_PATH, EESZT_PATH, PRESCRIPTION_PATH, DELETE_PATH, prescriptionId.ToString() }, organizationNicknameDto);
+                new List<string> { MDP_PATH, EESZT_PATH, PRESCRIPTION_PATH, DELETE_PATH, prescriptionId.ToString() }, deleteRequest);
 
             await errorService.ProcessCallbacks(response, onSuccess, onLogicError, onSyntaxError, onUnspecifiedError);
             if (!response.IsSuccessful && response.Type == ApiResultType.InvalidEesztToken)
